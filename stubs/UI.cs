@@ -12,9 +12,14 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.UI
 {
+    public class Button : Component
+    {
+        public Events.UnityEvent onClick;
+    }
+
     public class Text : Component
     {
         public string text = "";
-        public Color color;
+        public Color color = new Color(0.196f, 0.196f, 0.196f);
     }
 }
