@@ -4,7 +4,9 @@ using Xunit;
 
 public class GameManagerTests
 {
-    public GameManagerTests()
+    public GameManagerTests() => ClearTimes();
+
+    internal static void ClearTimes()
     {
         PlayerPrefsX.SetFloatArray("times", new float[] { -1, -1, -1, -1, -1 });
         GameManager.Load();
