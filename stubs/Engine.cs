@@ -99,10 +99,13 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying;
+        public void Play()
+        {
+        }
 
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Stop()
+        {
+        }
 
         public void Emit(int count)
         {
@@ -117,10 +120,14 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float pitch = 1, volume = 1;
-        public bool isPlaying;
 
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play()
+        {
+        }
+
+        public void Stop()
+        {
+        }
 
         public void PlayOneShot(AudioClip clip)
         {
