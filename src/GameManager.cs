@@ -52,7 +52,8 @@ public class GameManager
 
     public static void ResetSaves()
     {
-        // Only clears storage; bestTimes in memory keeps its values.
+        // Clears storage and the times in memory, so a later Save does not bring them back.
         PlayerPrefs.DeleteKey("times");
+        bestTimes = new float[5] { -1, -1, -1, -1, -1 };
     }
 }

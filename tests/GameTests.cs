@@ -138,6 +138,7 @@ public class GameTests
 
         string output = Play("\nclick=Stage1\n\nPitch\n" + ToFinish + "click=Menu\n\nclick=Clear\n");
         Assert.Matches(@"\d+ Menu hidden\n\d+ Stage1 hidden\n\d+ Stage2 hidden\n\d+ Clear hidden\n\d+ Start shown\n$", output);
+        Assert.Contains("Stats: Time - 00:09 | Best - 00:09 | NEW BEST SCORE! ", Play(Level1 + ToFinish));
     }
 
     [Fact]
