@@ -334,8 +334,8 @@ public class Airplane : MonoBehaviour
         // 10 s; e.g. waitStart 5 gives 1.5x.
         rb.AddForce(transform.forward * Mathf.Clamp(thrustSpeed +  waitStart*(thrustSpeed/10), thrustSpeed, thrustSpeed*2) * Time.deltaTime * 10 * m);
   
-        // Velocity minus its per-axis product with forward; above 10 in magnitude it is damped.
-        Vector3 os = rb.velocity - Vector3.Scale(rb.velocity, transform.forward);
+        // Velocity minus its projection on forward (sideslip); above 10 in magnitude it is damped.
+        Vector3 os = rb.velocity - transform.forward * Vector3.Dot(rb.velocity, transform.forward);
         if(os.magnitude > 10)
             rb.AddForce(-os * 3 * Time.deltaTime);
     }
