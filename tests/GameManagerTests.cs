@@ -8,8 +8,6 @@ public class GameManagerTests
 
     internal static void ClearTimes()
     {
-        PlayerPrefsX.SetFloatArray("times", new float[] { -1, -1, -1, -1, -1 });
-        GameManager.Load();
         GameManager.ResetSaves();
     }
 
