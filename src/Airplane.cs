@@ -282,15 +282,15 @@ public class Airplane : MonoBehaviour
         if (textStats)
         {
             // A negative stored time means no best yet, so the line is left out.
-            string statText =  GameManager.GetTime(stage) < 0 ? "" : ("Best\t-\t" + GetTime(GameManager.GetTime(stage)) + "\n");
-            textStats.text = "Time\t-\t" + GetTime(timer) + "\n" + statText + (isNew ? "NEW BEST SCORE!" : "");
+            string statText =  GameManager.GetTime(stage) < 0 ? "" : ("Best\t-\t" + FormatTime(GameManager.GetTime(stage)) + "\n");
+            textStats.text = "Time\t-\t" + FormatTime(timer) + "\n" + statText + (isNew ? "NEW BEST SCORE!" : "");
         }
     }
 
     /// <summary>
     /// Formats seconds as mm:ss, e.g. 125.7 -&gt; "02:05"; fractions are truncated.
     /// </summary>
-    static string GetTime(float t)
+    static string FormatTime(float t)
     {
         return ((int)t / 60).ToString("00") + ":" + ((int)t % 60).ToString("00");
     }
@@ -335,9 +335,9 @@ public class Airplane : MonoBehaviour
         rb.AddForce(transform.forward * Mathf.Clamp(thrustSpeed +  waitStart*(thrustSpeed/10), thrustSpeed, thrustSpeed*2) * Time.deltaTime * 10 * m);
   
         // Velocity minus its projection on forward (sideslip); above 10 in magnitude it is damped.
-        Vector3 os = rb.velocity - transform.forward * Vector3.Dot(rb.velocity, transform.forward);
-        if(os.magnitude > 10)
-            rb.AddForce(-os * 3 * Time.deltaTime);
+        Vector3 sideslip = rb.velocity - transform.forward * Vector3.Dot(rb.velocity, transform.forward);
+        if(sideslip.magnitude > 10)
+            rb.AddForce(-sideslip * 3 * Time.deltaTime);
     }
 
     void Lift()
@@ -419,7 +419,7 @@ public class Airplane : MonoBehaviour
     {
         if(textTimer)
         {
-            textTimer.text = GetTime(timer);
+            textTimer.text = FormatTime(timer);
         }
         if (textSpeed)
         {
@@ -441,7 +441,7 @@ public class Airplane : MonoBehaviour
 
     void UpdateVectors()
     {
-        Vector3 getFuel = ClosestFuel();
+        Vector3 fuelOffset = ClosestFuel();
 
         Vector3 f = transform.forward;
         // Flattened forward so the level arrow stays horizontal.
@@ -457,11 +457,11 @@ public class Airplane : MonoBehaviour
             velocityVector.LookAt(velocityVector.position + rb.velocity.normalized * 10, transform.up);
         }
 
-        if (fuelVector && getFuel != Vector3.zero)
+        if (fuelVector && fuelOffset != Vector3.zero)
         {
             if (!fuelVector.gameObject.activeSelf)
                 fuelVector.gameObject.SetActive(true);
-            fuelVector.LookAt(fuelVector.position + getFuel * 10, transform.up);
+            fuelVector.LookAt(fuelVector.position + fuelOffset * 10, transform.up);
         }
         else
         {
