@@ -380,7 +380,7 @@ public class Airplane : MonoBehaviour
         eulers = transform.TransformDirection(eulers);
         // Torque fades in over the first 0.2 s after a thrust press or start (waitStart*5 clamped
         // to 1).
-        rb.AddTorque(eulers * rotateSpeed * Time.deltaTime * 10 * Mathf.Clamp01((waitStart-0)*5));
+        rb.AddTorque(eulers * rotateSpeed * Time.deltaTime * 10 * Mathf.Clamp01(waitStart*5));
     }
 
 
@@ -424,7 +424,7 @@ public class Airplane : MonoBehaviour
         if (textSpeed)
         {
             float val = rb.velocity.magnitude;
-            textSpeed.text = (val).ToString("F2") + " m/s";
+            textSpeed.text = val.ToString("F2") + " m/s";
             // Above 40 m/s the speed shows green.
             textSpeed.color = val > 40 ? Color.green : Color.yellow;
         }
