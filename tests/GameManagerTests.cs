@@ -4,12 +4,7 @@ using Xunit;
 
 public class GameManagerTests
 {
-    public GameManagerTests() => ClearTimes();
-
-    internal static void ClearTimes()
-    {
-        GameManager.ResetSaves();
-    }
+    public GameManagerTests() => GameManager.ResetSaves();
 
     [Fact]
     public void BestTimeIsKeptPerSlotAndSaved()

@@ -14,7 +14,7 @@ public class GameTests
     const string Level1 = Start + "\nPitch\n";
     const string ToFinish = "480 Space\n";
 
-    public GameTests() => GameManagerTests.ClearTimes();
+    public GameTests() => GameManager.ResetSaves();
 
     static Airplane Plane => Object.FindObjectOfType<Airplane>();
     static Transform Camera => Object.FindObjectOfType<CameraFollow>().transform;
